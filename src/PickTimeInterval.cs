@@ -201,7 +201,7 @@ namespace CYBERO
                         log.Info("Snapshot for " + tab);
                         string Columns = string.Join(",", helperClass.wbSnapshotColumns);
                         string TESnapshotformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", {5})",
-                                    tab, ((JToken)selectedItems[0]["s"]).ToString().Replace(":wb", ""), Columns, "", "", "", helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
+                                    tab, ((JToken)selectedItems[0]["s"]).ToString().Replace(":wb", ""), Columns, "", "", helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
                         log.Info(TESnapshotformula);
                         TEformula = TESnapshotformula; 
                         

@@ -222,8 +222,8 @@ public class ratingsFrm : Form
                 string countries = stringThing;
                 string periodicity = "historical";
                 string ratingsList = ratingsLasys;
-                string message = string.Format(var, cellRange.Cells[2, 2].Address[false, false], countries, periodicity,
-                    ratingsList);
+                string message = string.Format(var, countries, periodicity, ratingsList,
+                    cellRange.Cells[2, 2].Address[false, false]);
                 updateHistoric.updateHistoricFile(message, "Ratings Historical");
                 cellRange.Formula = message;
 
