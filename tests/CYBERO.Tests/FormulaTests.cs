@@ -14,7 +14,7 @@ namespace CYBERO.Tests
         [InlineData("=TEMrktsIntraday( \"intraday\",\"CL1:COM\", \"Symbol,Date,Open,High,Low,Close\", \"2026-12-10 00:00\", \"\", C3)", 2, "Date", "CL1:COM")]
         [InlineData("=TEMarketsSnapshot(\"eurostat\", \"DEHICP\", \"Symbol,Country,Category,LatestValue,LatestValueDate\", \"\", \"\", \"\", C3)", 1, "Country", "DEHICP")]
         [InlineData("=TEFinancialsHistorical( \"aapl:us\",\"eps\",\"Symbol,Category,Date,Value\", \"2026-01-01\", \"2026-12-31\", C3)", 3, "Category", "aapl:us")]
-        [InlineData("=SearchEconomy( \"united states\", \"Unemployment Rate\", \"Country,Category,DateTime,Value\", \"2026-10-01\", \"2026-12-31\", C3)", 2, "Category", "United States")]
+        [InlineData("=SearchEconomy( \"united states,germany\", \"Unemployment Rate\", \"Country,Category,DateTime,Value\", \"2026-10-01\", \"2026-12-31\", C3)", 4, "Category", "Germany")]
         [InlineData("=TERatingsHistorical(\"Chile,\", \"historical\", \"Country,Date,Agency,Rating,Outlook\", C3)", 2, "Date", "Chile")]
         [InlineData("=TEFred( \"California\",\"All\",\"Title,County\", \"\", C3)", 2, "County", "Per Capita Personal Income in Los Angeles County, California")]
         public void FormulaFillsTheSheetBelowItsReference(string formula, int rows, string header, string first)
