@@ -173,8 +173,8 @@ namespace Microsoft.Office.Interop.Excel
         internal void Put(int row, int column, object value)
         {
             // As COM hands a value to Excel: a convertible wrapper becomes its plain value.
-            if (value is IConvertible cv && !(value is string) && !value.GetType().IsPrimitive && !(value is DateTime) && !(value is decimal))
-                value = cv.GetTypeCode() == TypeCode.Empty || cv.GetTypeCode() == TypeCode.DBNull ? null : Convert.ChangeType(cv, cv.GetTypeCode(), CultureInfo.InvariantCulture);
+            if (value is IConvertible cv)
+                value = cv.GetTypeCode() is TypeCode.Empty or TypeCode.DBNull ? null : Convert.ChangeType(cv, cv.GetTypeCode(), CultureInfo.InvariantCulture);
             Worksheet.formulas.Remove((row, column));
             if (value == null) Worksheet.values.Remove((row, column));
             else Worksheet.values[(row, column)] = value;
