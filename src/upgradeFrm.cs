@@ -13,7 +13,7 @@ namespace CYBERO
                 Text = "A newer version of the Trading Economics add-in is available.\nPlease download and install it.",
                 Font = new Font("Microsoft JhengHei", 9.75f),
                 Location = new Point(12, 15),
-                Size = new Size(360, 45)
+                AutoSize = true
             };
             var okBtn = new Button
             {
@@ -29,6 +29,7 @@ namespace CYBERO
             Controls.Add(message);
             Controls.Add(okBtn);
             ClientSize = new Size(384, 115);
+            AutoSize = true;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;

@@ -39,12 +39,23 @@ namespace TEApi
 
         private static readonly string[] SearchFields = { "s", "title", "country", "category" };
 
+        private static readonly string[] DateFormats = { "dd/MM/yyyy", "yyyy-MM-dd'T'HH:mm:ss", "yyyy-MM-dd" };
+
         private readonly HttpListener _listener = new HttpListener();
 
         public TEApiServer(string dataPath)
         {
             using (var reader = new JsonTextReader(new StringReader(File.ReadAllText(dataPath))) { DateParseHandling = DateParseHandling.None })
                 Data = JObject.Load(reader);
+            // Serve the rows as of today: every date moves on by the whole days since the newest market row.
+            int days = (DateTime.Today - Data["markets"].Max(r => DateTime.ParseExact((string)r["Date"], DateFormats[0], CultureInfo.InvariantCulture))).Days;
+            foreach (var date in Data.PropertyValues().OfType<JArray>().SelectMany(set => set.OfType<JObject>()).Select(r => r.Property("Date") ?? r.Property("DateTime")).Where(p => p != null))
+                foreach (var format in DateFormats)
+                    if (DateTime.TryParseExact((string)date.Value, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out var day))
+                    {
+                        date.Value = day.AddDays(days).ToString(format, CultureInfo.InvariantCulture);
+                        break;
+                    }
         }
 
         public JObject Data { get; }

@@ -85,11 +85,11 @@ namespace CYBERO.Tests
             results.Items[0].Selected = true;
             Click(search, "okBtn_Click");
             var pick = Application.OpenForms.OfType<PickTimeInterval>().Single();
-            Field<DateTimePicker>(pick, "dateTimePicker1").Value = new DateTime(2026, 12, 1);
             Click(pick, "DataBtn_Click");
             Pump(() => Formula("B2") != "", "the formula");
-            string formula = "=TEMrktsHist( \"historical\",\"AAPL:US\", \"Symbol,Date,Open,High,Low,Close\", \"2026-12-01\", \"\", \"\", C3)";
+            string formula = "=TEMrktsHist( \"historical\",\"AAPL:US\", \"Symbol,Date,Open,High,Low,Close\", \"" + DateTime.Today.AddDays(-7).ToString("yyyy-MM-dd") + "\", \"\", \"\", C3)";
             Assert.Equal(formula, Formula("B2"));
+            Assert.True(Value("B2") is int n && n > 0, formula + " gave " + Value("B2"));
             Assert.StartsWith("Search equity|" + formula + "|", History().Single());
         }
 
@@ -155,6 +155,9 @@ namespace CYBERO.Tests
                 Click(form, "addBtn_Click");
                 Click(form, "ratingsOkBtn_Click");
                 Pump(() => Application.OpenForms.OfType<upgradeFrm>().Any(), "upgradeFrm");
+                var upgrade = Application.OpenForms.OfType<upgradeFrm>().Single();
+                var message = upgrade.Controls.OfType<Label>().Single();
+                Assert.True(message.Size == message.PreferredSize && upgrade.ClientRectangle.Contains(message.Bounds), "the message is cut off: " + message.Bounds + " in " + upgrade.ClientSize);
             }
             finally
             {

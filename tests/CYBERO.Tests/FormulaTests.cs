@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -10,15 +11,16 @@ namespace CYBERO.Tests
     public class FormulaTests : AddInTest
     {
         [Theory]
-        [InlineData("=TEMrktsHist( \"historical\",\"AAPL:US\", \"Symbol,Date,Open,High,Low,Close\", \"2026-12-08\", \"2026-12-09\", \"\", C3)", 2, "Date", "AAPL:US")]
-        [InlineData("=TEMrktsIntraday( \"intraday\",\"CL1:COM\", \"Symbol,Date,Open,High,Low,Close\", \"2026-12-10 00:00\", \"\", C3)", 2, "Date", "CL1:COM")]
+        [InlineData("=TEMrktsHist( \"historical\",\"AAPL:US\", \"Symbol,Date,Open,High,Low,Close\", \"{-2}\", \"{-1}\", \"\", C3)", 2, "Date", "AAPL:US")]
+        [InlineData("=TEMrktsIntraday( \"intraday\",\"CL1:COM\", \"Symbol,Date,Open,High,Low,Close\", \"{0} 00:00\", \"\", C3)", 2, "Date", "CL1:COM")]
         [InlineData("=TEMarketsSnapshot(\"eurostat\", \"DEHICP\", \"Symbol,Country,Category,LatestValue,LatestValueDate\", \"\", \"\", \"\", C3)", 1, "Country", "DEHICP")]
-        [InlineData("=TEFinancialsHistorical( \"aapl:us\",\"eps\",\"Symbol,Category,Date,Value\", \"2026-01-01\", \"2026-12-31\", C3)", 3, "Category", "aapl:us")]
-        [InlineData("=SearchEconomy( \"united states,germany\", \"Unemployment Rate\", \"Country,Category,DateTime,Value\", \"2026-10-01\", \"2026-12-31\", C3)", 4, "Category", "Germany")]
+        [InlineData("=TEFinancialsHistorical( \"aapl:us\",\"eps\",\"Symbol,Category,Date,Value\", \"{-300}\", \"{0}\", C3)", 3, "Category", "aapl:us")]
+        [InlineData("=SearchEconomy( \"united states,germany\", \"Unemployment Rate\", \"Country,Category,DateTime,Value\", \"{-80}\", \"{0}\", C3)", 4, "Category", "Germany")]
         [InlineData("=TERatingsHistorical(\"Chile,\", \"historical\", \"Country,Date,Agency,Rating,Outlook\", C3)", 2, "Date", "Chile")]
         [InlineData("=TEFred( \"California\",\"All\",\"Title,County\", \"\", C3)", 2, "County", "Per Capita Personal Income in Los Angeles County, California")]
         public void FormulaFillsTheSheetBelowItsReference(string formula, int rows, string header, string first)
         {
+            formula = Regex.Replace(formula, @"\{(-?\d+)\}", days => DateTime.Today.AddDays(int.Parse(days.Groups[1].Value)).ToString("yyyy-MM-dd"));
             Sheet.Range["B2"].Formula = formula;
             Assert.Equal(rows, Value("B2"));
             Assert.Null(Value("C3"));
@@ -52,7 +54,7 @@ namespace CYBERO.Tests
         [Fact]
         public void EveryTypeAndFrequencyOfPickTimeIntervalFillsTheSheet()
         {
-            var starts = new Dictionary<string, DateTime> { ["Daily"] = new DateTime(2026, 12, 1), ["Intraday"] = new DateTime(2026, 12, 8), ["Historical"] = new DateTime(2026, 1, 1) };
+            var starts = new Dictionary<string, DateTime> { ["Daily"] = DateTime.Today.AddDays(-9), ["Intraday"] = DateTime.Today.AddDays(-2), ["Historical"] = DateTime.Today.AddDays(-343) };
             foreach (JToken item in Api.Data["search"])
             {
                 var frequencies = Field<ComboBox>(new PickTimeInterval(new List<JToken> { item }), "freqDropdown").Items.Cast<string>().ToList();
