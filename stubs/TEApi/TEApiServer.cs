@@ -133,7 +133,7 @@ namespace TEApi
         }
 
         private static bool ToDate(string text, out DateTime date) =>
-            DateTime.TryParseExact(text, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date)
+            DateTime.TryParseExact(text, DateFormats[0], CultureInfo.InvariantCulture, DateTimeStyles.None, out date)
             || DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
     }
 }
