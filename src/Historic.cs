@@ -193,6 +193,7 @@ namespace CYBERO
                 catch (Exception ex)
                 {
                     log.Error(ex);
+                    return;
                 }
 
                 updateHistoric.updateHistoricFile(_selectedFormulaHistoric, _selectedSourceHistoric);
@@ -269,9 +270,11 @@ namespace CYBERO
         {
             try
             {
-                int index = this.listView1.FocusedItem.Index;
+                ListViewItem item = this.listView1.FocusedItem;
+                int index = _allHistoric.IndexOf(string.Join("|", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text)));
                 updateHistoric.clearSingleRecordHistoricFile(index);
-                this.listView1.Items.RemoveAt(index);
+                _allHistoric.RemoveAt(index);
+                this.listView1.Items.Remove(item);
                 this.btnDelSingle.Visible = false;
                 _selectedFormulaHistoric = "";
                 _selectedSourceHistoric = "";

@@ -76,7 +76,7 @@ namespace CYBERO
             {
                 DateTime start_date_check = DateTime.Parse(start_date);
                 DateTime end_date_check;
-                if (!(all_data_checkbox.Checked))
+                if (all_data_checkbox.Checked)
                 {
                     end_date_check = DateTime.Parse(end_date);
                     if (end_date_check < start_date_check)
@@ -119,7 +119,7 @@ namespace CYBERO
                             label3.Text = "Intraday is limited to 1-Week";
                             return;
                         }
-                        end_date = dateTimePicker2.Text;
+                        if (start_date_check != end_date_check) end_date = dateTimePicker2.Text;
                     }
                     else
                     {
@@ -273,6 +273,11 @@ namespace CYBERO
                     TEformula = String.Format("=TEMrktsHist( \"{0}\",\"{1}\",\"{2}\", \"{3}\", \"{4}\", {5})"
                                , markets, joinedSymbols, transform, start_date, end_date, helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
                     updateHistoric.updateHistoricFile(TEformula, "Search " + markets);
+                }
+                if (TEformula == "")
+                {
+                    label3.Text = frequency + " is not available";
+                    return;
                 }
                 helperClass.formula = TEformula;
                 TERibbon.cellRange = helperClass.CellAddress(helperClass.RangeAddress());

@@ -38,7 +38,7 @@ namespace CYBERO
             {
                 using (var wc = new HttpClient())
                 {
-                    var json = await wc.GetStringAsync(helperClass.host + "search/" + searchBox.Text.Trim() + "?c=YOUR_API_KEY&excel=" + loginForm.excelVersion);
+                    var json = await wc.GetStringAsync(helperClass.host + "search/" + Uri.EscapeDataString(searchBox.Text.Trim()) + "?c=YOUR_API_KEY&excel=" + loginForm.excelVersion);
                     results.Clear();
                     resultsList.Items.Clear();
                     foreach (var item in JArray.Parse(json))
@@ -51,6 +51,8 @@ namespace CYBERO
             catch (Exception ex)
             {
                 log.Error(ex);
+                results.Clear();
+                resultsList.Items.Clear();
             }
         }
 

@@ -17,7 +17,7 @@ namespace CYBERO
         public static object TEMrktsHist(string type, string symbols, string columns, string d1, string d2,
             [ExcelArgument(AllowReference = true)] object arg6, [ExcelArgument(AllowReference = true)] object arg7)
         {
-            object cell = arg7 ?? arg6;
+            object cell = arg7 as ExcelReference ?? arg6;
             switch (type)
             {
                 case "historical":
@@ -46,7 +46,7 @@ namespace CYBERO
         public static object TEMarketsSnapshot(string arg1, string arg2, string arg3, string arg4, string arg5,
             [ExcelArgument(AllowReference = true)] object arg6, [ExcelArgument(AllowReference = true)] object arg7)
         {
-            object cell = arg7 ?? arg6;
+            object cell = arg7 as ExcelReference ?? arg6;
             switch (arg1)
             {
                 case "eurostat":

@@ -500,7 +500,7 @@ namespace CYBERO
             return newArray;
         }
 
-        public void PopulateData()
+        public void PopulateData(int runTimes = 0)
         {
             try
             {
@@ -553,14 +553,20 @@ namespace CYBERO
 
 
                 //  RPC_E_SERVERCALL_RETRYLATER || Excel busy
-                if ((e.HResult == -2147417846) || (e.HResult == -2146777998))
+                if (((e.HResult == -2147417846) || (e.HResult == -2146777998)) && ++runTimes <= 2)
                 {
                     Trace.WriteLine("PopulateData() - TEPrint - catch - again");
 
                     log.Warn("PopulateData() - TEPrint - again");
-                    PopulateData();
+                    Thread.Sleep(RetryWaitTimeMs);
+                    PopulateData(runTimes);
                     return;
                 }
+            }
+            catch (Exception)
+            {
+                DataWriteMutex.ReleaseMutex();
+                throw;
             }
             try
             {
@@ -653,7 +659,7 @@ namespace CYBERO
             var iterations = 0;
             while (calcState != XlCalculationState.xlDone && iterations < MaxCalculationWaitIntervals)
             {
-                MessageBox.Show(calcState.ToString());
+                Thread.Sleep(CalculationWaitTimeMs);
                 calcState = _currentWorksheet.Application.CalculationState;
                 iterations++;
             }

@@ -90,7 +90,7 @@ namespace TEApi
                 return; // stopped
             }
             var request = context.Request;
-            var answer = Answer(request.Url.AbsolutePath, request.QueryString["d1"], request.QueryString["d2"]);
+            var answer = Answer(request.RawUrl.Split('?')[0], request.QueryString["d1"], request.QueryString["d2"]);
             var body = Encoding.UTF8.GetBytes(answer?.ToString(Formatting.None) ?? "{\"message\":\"No such route.\"}");
             context.Response.StatusCode = answer == null ? 404 : 200;
             context.Response.ContentType = "application/json";

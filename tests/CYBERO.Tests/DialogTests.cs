@@ -76,10 +76,13 @@ namespace CYBERO.Tests
         public void SearchLeadsToPickTimeIntervalWhichWritesItsFormula()
         {
             var search = Open<SearchEngine>("OnSearch");
+            var results = Field<ListView>(search, "resultsList");
+            Field<TextBox>(search, "searchBox").Text = "EUR/USD";
+            Click(search, "searchBtn_Click");
+            Pump(() => results.Items.Count == 1, "the result for EUR/USD");
             Field<TextBox>(search, "searchBox").Text = "apple";
             Click(search, "searchBtn_Click");
-            var results = Field<ListView>(search, "resultsList");
-            Pump(() => results.Items.Count > 0, "the results");
+            Pump(() => results.Items.Count == 2, "the results");
             Assert.Equal(new[] { "Apple", "Apple EPS" }, results.Items.Cast<ListViewItem>().Select(i => i.Text));
 
             results.Items[0].Selected = true;
@@ -94,7 +97,7 @@ namespace CYBERO.Tests
         }
 
         [Fact]
-        public void IntradayOverAWeekShowsItsMessageInstead()
+        public void IntradayKeepsToAWeekBeforeTheChosenEndAndUnhandledChoicesLeaveTheCell()
         {
             var pick = new PickTimeInterval(new List<JToken> { Api.Data["search"].First(i => (string)i["type"] == "equity") });
             pick.Show();
@@ -106,6 +109,18 @@ namespace CYBERO.Tests
             Pump(() => label.Text != "", "the message");
             Assert.Equal("Intraday is limited to 1-Week", label.Text);
             Assert.Equal("", Formula("B2"));
+
+            Field<DateTimePicker>(pick, "dateTimePicker2").Value = DateTime.Today.AddDays(-5);
+            Click(pick, "DataBtn_Click");
+            Pump(() => pick.IsDisposed, "the formula");
+            Assert.EndsWith("\"" + DateTime.Today.AddDays(-5).ToString("yyyy-MM-dd") + " 00:00\", C3)", Formula("B2"));
+
+            var wb = new PickTimeInterval(new List<JToken> { Api.Data["search"].First(i => (string)i["type"] == "wb") });
+            wb.Show();
+            Click(wb, "DataBtn_Click");
+            Pump(() => Field<Label>(wb, "label3").Text != "", "the message");
+            Assert.Equal("Historical is not available", Field<Label>(wb, "label3").Text);
+            Assert.StartsWith("=TEMrktsIntraday(", Formula("B2"));
         }
 
         [Fact]
@@ -126,6 +141,12 @@ namespace CYBERO.Tests
             Click(history, "btnNext_Click");
             Assert.Equal(ratings, Formula("F7"));
             Assert.Equal(3, History().Length);
+
+            history = Open<Historic>("OnHistory");
+            Field<TextBox>(history, "textBox1").Text = ratings.Replace("F8", "Sheet2!C3");
+            Click(history, "btnNext_Click");
+            Assert.Equal(ratings, Formula("F7"));
+            Assert.Equal(3, History().Length);
         }
 
         [Fact]
@@ -134,10 +155,12 @@ namespace CYBERO.Tests
             foreach (var source in new[] { "first", "second", "third" }) updateHistoric.updateHistoricFile("=TEFred( \"Texas\",\"\",\"Symbol\", \"\", C3)", source);
             var history = Open<Historic>("OnHistory");
             var list = Field<ListView>(history, "listView1");
-            list.Items[1].Selected = true;
-            list.FocusedItem = list.Items[1];
+            Field<TextBox>(history, "cntryTextBox").Text = "second";
+            list.Items[0].Selected = true;
+            list.FocusedItem = list.Items[0];
             Click(history, "btnDelSingle_Click");
             Assert.Equal(new[] { "first", "third" }, History().Select(l => l.Split('|')[0]));
+            Field<TextBox>(history, "cntryTextBox").Text = "";
             Assert.Equal(2, list.Items.Count);
 
             updateHistoric.clearHistoricFile();

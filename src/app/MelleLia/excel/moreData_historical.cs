@@ -90,6 +90,7 @@ namespace CYBERO
             {
                 this.log.Info("url2 = " + url.Split('?')[0]);
                 this.log.Error(ex);
+                this.countyCombo.Items.Clear();
             }
         }
 
