@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using System.Windows;
 using System.Windows.Forms;
 using ExcelDna.Integration;
 using NLog;
 using Excel = Microsoft.Office.Interop.Excel;
-using Point = System.Drawing.Point;
 
 namespace CYBERO;
 

@@ -1,4 +1,3 @@
-using ExcelDna.Integration;
 using Microsoft.Office.Interop.Excel;
 using Newtonsoft.Json.Linq;
 using System;
@@ -8,17 +7,11 @@ using System.Diagnostics;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Runtime.InteropServices;
 
-using System.Runtime;
-using System.Runtime.ExceptionServices;
-using System.Security;
 using System.Linq;
 using System.Threading;
 using Range = Microsoft.Office.Interop.Excel.Range;
 using NLog;
-using System.Runtime.InteropServices.ComTypes;
 using System.Globalization;
-using System.Diagnostics.CodeAnalysis;
-using System.Runtime.CompilerServices;
 
 namespace CYBERO
 {

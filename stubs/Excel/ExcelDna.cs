@@ -135,12 +135,6 @@ namespace ExcelDna.Integration
     }
 }
 
-namespace ExcelDna.Integration.Rtd
-{
-    /// <summary>The add-in names this namespace; it calls nothing in it.</summary>
-    internal static class RtdNamespace { }
-}
-
 namespace ExcelDna.Integration.CustomUI
 {
     public interface IRibbonControl
