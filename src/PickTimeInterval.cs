@@ -20,7 +20,7 @@ namespace CYBERO
         string start_date = DateTime.Now.AddDays(-10).ToString("yyyy/MM/dd");
         string end_date = DateTime.Now.ToString("yyyy/MM/dd");
 
-        public static new Logger log = LogManager.GetCurrentClassLogger();
+        public static Logger log = LogManager.GetCurrentClassLogger();
         public static bool fromSearch = false;
         public static bool fromWinForm = false;
 
@@ -53,7 +53,7 @@ namespace CYBERO
                 label3.Text = "";
                 CenterToScreen();
                 log.Debug("selectedItem =>" + selectedItem);
-                log.Debug("frequency =>" + (frequency).ToString());
+                log.Debug("frequency =>" + frequency);
             }
             catch (Exception Ex)
             {
@@ -181,7 +181,7 @@ namespace CYBERO
                         string Columns = string.Join(",", helperClass.eurostatColumnsHistorical);
                         end_date = dateTimePicker2.Text;
                         TEformula = String.Format("=TEMrktsHist( \"{0}\",\"{1}\",\"{2}\", \"{3}\", \"{4}\", {5})"
-                        , tab, ((JToken)selectedItem["s"]).ToString().Replace(":eurostat", ""), Columns, start_date, end_date, helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
+                        , tab, selectedItem["s"].ToString().Replace(":eurostat", ""), Columns, start_date, end_date, helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
                         updateHistoric.updateHistoricFile(TEformula, "Search " + tab);
                     }
                     else if (frequency == "Snapshot" && tab == "eurostat")
@@ -190,17 +190,16 @@ namespace CYBERO
                         start_date = "";
                         end_date = "";
                         TEformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", \"{5}\", {6})",
-                                    tab, ((JToken)selectedItems[0]["s"]).ToString().Replace(":eurostat", ""),Columns, "", "","", helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
+                                    tab, selectedItems[0]["s"].ToString().Replace(":eurostat", ""),Columns, "", "","", helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
                         updateHistoric.updateHistoricFile(TEformula, "Search " + tab);
                     }
                     else if (frequency == "Snapshot" && tab == "wb" )
                     {
                         log.Info("Snapshot for " + tab);
                         string Columns = string.Join(",", helperClass.wbSnapshotColumns);
-                        string TESnapshotformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", {5})",
-                                    tab, ((JToken)selectedItems[0]["s"]).ToString().Replace(":wb", ""), Columns, "", "", helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
-                        log.Info(TESnapshotformula);
-                        TEformula = TESnapshotformula; 
+                        TEformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", {5})",
+                                    tab, selectedItems[0]["s"].ToString().Replace(":wb", ""), Columns, "", "", helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
+                        log.Info(TEformula);
                         
                     }
                     else if (frequency == "Snapshot" && tab == "comtrade")
@@ -216,19 +215,17 @@ namespace CYBERO
                         log.Info("category -> " + category);
                         log.Info("Snapshot for " + tab);
                         string Columns = string.Join(",", helperClass.comtradeSnapshotColumns);
-                        string TESnapshotformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", {5})",
+                        TEformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", {5})",
                                     tab, reporting_country,Columns,frq,category, helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
-                        log.Info(TESnapshotformula);
-                        TEformula = TESnapshotformula;
+                        log.Info(TEformula);
 
                     }
                     else if (frequency == "Snapshot")
                     {
                         log.Debug("frequency == Snapshot");
-                        string TESnapshotformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", {5})",
+                        TEformula = String.Format("=TEMarketsSnapshot(\"{0}\", \"{1}\", \"{2}\", \"{3}\", \"{4}\", {5})",
                                  joinedSymbols,string.Join(",", helperClass.marketsNames), tab, "","", helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
-                        log.Info(TESnapshotformula);
-                        TEformula = TESnapshotformula;
+                        log.Info(TEformula);
                     }
                     else if (tab == "financials" && frequency == "Historical")
                     {
@@ -245,11 +242,11 @@ namespace CYBERO
                     {
                         end_date = dateTimePicker2.Text;
                         JToken country = selectedItems[0]["country"];
-                        if ((country).ToString().Contains("["))
+                        if (country.ToString().Contains("["))
                         {
                             country = country[0];
                         }
-                        country = helperClass.myCountrysDict.ContainsKey((country).ToString()) ? helperClass.myCountrysDict[(country).ToString()] : (country).ToString();
+                        country = helperClass.myCountrysDict.ContainsKey(country.ToString()) ? helperClass.myCountrysDict[country.ToString()] : country.ToString();
                         string transform = string.Join(",", helperClass.histNames);
                         if (selectedItems[0]["category"].ToString() == "Credit Rating")
                         {
@@ -266,7 +263,7 @@ namespace CYBERO
 
                     string markets = tab == "wb" ? "worldBank" : tab == "comtrade" ? "comtrade" : tab == "mkt" ? "markets" : "";
                     string transform = markets == "markets" ? string.Join(",", helperClass.MarketHistColumns) : string.Join(",", helperClass.fredColumns);
-                    string joinedSymbols = ((JToken)selectedItems[0]["s"]).ToString().Replace(":wb", "").Replace(":fred", "");
+                    string joinedSymbols = selectedItems[0]["s"].ToString().Replace(":wb", "").Replace(":fred", "");
                     TEformula = String.Format("=TEMrktsHist( \"{0}\",\"{1}\",\"{2}\", \"{3}\", \"{4}\", {5})"
                                , markets, joinedSymbols, transform, start_date, end_date, helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, xl.XlReferenceStyle.xlA1]);
                     updateHistoric.updateHistoricFile(TEformula, "Search " + markets);

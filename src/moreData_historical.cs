@@ -27,14 +27,14 @@ namespace CYBERO
             this.InitializeComponent();
             try
             {
-                this.activeCellPositionBox.Text = CYBERO.helperClass.RangeAddress();
+                this.activeCellPositionBox.Text = helperClass.RangeAddress();
 
-                for (var i = 0; i < CYBERO.helperClass.states.Length; i++) this.statesCombo.Items.Insert(i, CYBERO.helperClass.states[i]);
+                for (var i = 0; i < helperClass.states.Length; i++) this.statesCombo.Items.Insert(i, helperClass.states[i]);
 
-                for (var i = 0; i < CYBERO.helperClass.fredSnapshotColumns.Length; i++)
+                for (var i = 0; i < helperClass.fredSnapshotColumns.Length; i++)
                 {
-                    this.columnsListBox.Items.Insert(i, CYBERO.helperClass.fredSnapshotColumns[i]);
-                    if (CYBERO.helperClass.fredSnapshotColumns[i] != "URL")
+                    this.columnsListBox.Items.Insert(i, helperClass.fredSnapshotColumns[i]);
+                    if (helperClass.fredSnapshotColumns[i] != "URL")
                         this.columnsListBox.SetItemChecked(i, true);
                 }
 
@@ -155,7 +155,7 @@ namespace CYBERO
             if (this.symbolTextBox.Text != "") ticker = this.symbolTextBox.Text;
             if (state == "All") county = "";
             this.log.Trace("Fetching Fred Data");
-            formula = string.Format("=TEFred( \"{0}\",\"{1}\",\"{2}\", \"{3}\", {4})", state, county, string.Join(",", sharedFunctions.getColumns(this.columnsListBox)), ticker, CYBERO.helperClass.CellAddress(CYBERO.helperClass.RangeAddress())[2, 2].Address[false, false, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1]);
+            formula = string.Format("=TEFred( \"{0}\",\"{1}\",\"{2}\", \"{3}\", {4})", state, county, string.Join(",", sharedFunctions.getColumns(this.columnsListBox)), ticker, helperClass.CellAddress(helperClass.RangeAddress())[2, 2].Address[false, false, Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1]);
             this.log.Info(formula);
             updateHistoric.updateHistoricFile(formula, "TEFred");
             TERibbon.cellRange.Formula = formula;

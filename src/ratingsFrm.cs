@@ -215,7 +215,7 @@ public class ratingsFrm : Form
                 }
 
                 cellRange = helperClass.CellAddress(app.ActiveCell.get_AddressLocal(false, false,
-                    Excel.XlReferenceStyle.xlA1).ToString());
+                    Excel.XlReferenceStyle.xlA1));
                 string var = "=TERatingsHistorical(\"{0}\", \"{1}\", \"{2}\", {3})";
                 string countries = stringThing;
                 string periodicity = "historical";

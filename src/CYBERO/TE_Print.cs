@@ -106,7 +106,7 @@ namespace CYBERO
 
             log.Warn("TERequestType => " + req_type.ToString());
 
-            object[,] newData = new object[data.Count, names.Length];
+            object[,] newData;
 
             if (req_type == TEEnum.TERequestType.Historical)
             {
@@ -132,22 +132,17 @@ namespace CYBERO
 
             try
             {
-                int l = 0;
                 for (int i = 0; i < data.Count; i++)
                 {
                     for (int c = 0; c < names.Length; c++)
                     {
-                        l++;
-
                         try
                         {
                             string param_name = names[c].Trim();
-                            string current_key = data[i][names[c].Trim()].ToString();
 
                             if (param_name == "Date" || param_name == "DateTime")
                             {
                                 DateTime dt;
-                                dt = new DateTime();
 
                                 if (reqType == TEEnum.TERequestType.MarketsDaily && ConvertToDateTimeDaily(data[i][param_name].ToString(), out dt))
                                 {
@@ -233,19 +228,15 @@ namespace CYBERO
                 _names = NamesList.ToArray();
 
                 locational = "looping rows";
-                int sum = 0;
                 for (int i = 0; i < data.Count;)
                 {
                     try
                     {
                         for (int c = 0; c < names.Length; c++)
                         {
-                            sum++;
-
                             locational = "c => " + c;
 
                             DateTime dt;
-                            dt = new DateTime();
 
                             if (i >= names.Length)
                             {
@@ -582,12 +573,10 @@ namespace CYBERO
             {
                 Trace.WriteLine("header_to_excel() - TEPrint");
 
-                Worksheet ws_name = _currentWorksheet;
-
                 Range range_3 = (Range)_currentWorksheet.Cells[_dataStartCell.Row, _dataStartCell.Column + 1];
                 Range range_4 = (Range)_currentWorksheet.Cells[_dataStartCell.Row, _dataStartCell.Column + _names.Length - 1];
 
-                ws_name.Range[range_3, range_4].Value2 = _names.Skip(1).ToArray();
+                _currentWorksheet.Range[range_3, range_4].Value2 = _names.Skip(1).ToArray();
             }
             catch (Exception e)
             {
