@@ -4,7 +4,6 @@ namespace CYBERO
 {
     public class Ticker
     {
-        // 1. Identificazione e Base
         public string URL { get; set; }
         public string Symbol { get; set; }
         public string Ticker1 { get; set; }
@@ -13,7 +12,6 @@ namespace CYBERO
         public string Title { get; set; }
         public string Description { get; set; }
 
-        // 2. Testi Dinamici
         public string Present { get; set; }
         public string Past { get; set; }
         public string Future { get; set; }
@@ -21,7 +19,6 @@ namespace CYBERO
         public string Notes { get; set; }
         public string Keywords { get; set; }
 
-        // 3. Metadati Tecnici
         public string Unit { get; set; }
         public string Currency { get; set; }
         public string Frequency { get; set; }
@@ -30,7 +27,6 @@ namespace CYBERO
         public string SourceURL { get; set; }
         public string SourceNotes { get; set; }
 
-        // 4. Valori e Date
         public DateTime? FirstValueDate { get; set; }
         public decimal? FirstValue { get; set; }
         public DateTime? LatestValueDate { get; set; }
@@ -44,7 +40,6 @@ namespace CYBERO
         public decimal? AverageValue { get; set; }
         public DateTime? ForecastDate { get; set; }
 
-        // 5. Previsioni
         public decimal? ForecastValue { get; set; }
         public decimal? ForecastValue1 { get; set; }
         public decimal? ForecastValue2 { get; set; }
@@ -56,7 +51,6 @@ namespace CYBERO
         public decimal? ForecastValue5Q { get; set; }
         public DateTime? ForecastLastUpdate { get; set; }
 
-        // 6. Riferimenti Datastream
         public string HistoricalDataSymbol { get; set; }
         public string Datastream { get; set; }
         public string Eikon { get; set; }
@@ -67,7 +61,6 @@ namespace CYBERO
         public string TradingView { get; set; }
         public string Chart { get; set; }
 
-        // 7. Info Extra
         public string OldTicker { get; set; }
         public string CategoryGroup { get; set; }
         public int? CategoryImportance { get; set; }
@@ -75,7 +68,6 @@ namespace CYBERO
         public string Analyst { get; set; }
         public string Subtitle { get; set; }
 
-        // 8. Automatismi e Stati
         public bool? IsVisible { get; set; }
         public bool? IsAutomatic { get; set; }
         public DateTime? CreateDate { get; set; }
