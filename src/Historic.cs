@@ -70,20 +70,20 @@ namespace CYBERO
 
             foreach (string line in _allHistoric)
             {
-                string[] strArray = line.Split('|');
-                historicClass historicClass = new historicClass();
-                historicClass.historicSource = strArray[0];
-                historicClass.historicFormula = strArray[1];
-                historicClass.historicDate = strArray[2];
-                historicStruct.Add(historicClass);
+                string[] fields = line.Split('|');
+                historicClass entry = new historicClass();
+                entry.historicSource = fields[0];
+                entry.historicFormula = fields[1];
+                entry.historicDate = fields[2];
+                historicStruct.Add(entry);
             }
 
-            foreach (historicClass historicClass1 in historicStruct)
+            foreach (historicClass entry in historicStruct)
                 this.listView1.Items.Add(new ListViewItem(new string[3]
         {
-          historicClass1.historicSource,
-          historicClass1.historicFormula,
-          historicClass1.historicDate
+          entry.historicSource,
+          entry.historicFormula,
+          entry.historicDate
         }));
         }
 
@@ -153,7 +153,7 @@ namespace CYBERO
             }
         }
 
-        private void btnNext_Click(object sender, EventArgs e)
+        private void btnRun_Click(object sender, EventArgs e)
         {
             try
             {
@@ -163,10 +163,10 @@ namespace CYBERO
                     _selectedSourceHistoric = "Custom";
                 }
 
-                string[] strArray1 = _selectedFormulaHistoric.Split(new string[] { ", " }, StringSplitOptions.None);
-                string formulaCell = strArray1[strArray1.Length - 1].Replace(")", "");
-                string s = Regex.Match(formulaCell, "\\d+").Value;
-                string rowAddress = new string(formulaCell.Where(char.IsLetter).ToArray()) + (int.Parse(s) - 1);
+                string[] formulaArgs = _selectedFormulaHistoric.Split(new string[] { ", " }, StringSplitOptions.None);
+                string formulaCell = formulaArgs[formulaArgs.Length - 1].Replace(")", "");
+                string rowNumber = Regex.Match(formulaCell, "\\d+").Value;
+                string rowAddress = new string(formulaCell.Where(char.IsLetter).ToArray()) + (int.Parse(rowNumber) - 1);
 
                 try
                 {
@@ -368,7 +368,7 @@ namespace CYBERO
             this.btnRun.TabIndex = 45;
             this.btnRun.Text = "Run Formula";
             this.btnRun.UseVisualStyleBackColor = false;
-            this.btnRun.Click += new EventHandler(this.btnNext_Click);
+            this.btnRun.Click += new EventHandler(this.btnRun_Click);
 
             this.btnRemove.Anchor = AnchorStyles.None;
             this.btnRemove.BackColor = Color.White;

@@ -206,10 +206,10 @@ namespace CYBERO
                     {
                         string url = selectedItems[0]["url"].ToString();
                         log.Info("url -> " + url);
-                        string[] rawfrequency = url.Split('/');
-                        string reporting_country = rawfrequency[1];
-                        string frq = rawfrequency[2];
-                        string category = rawfrequency[3];
+                        string[] urlParts = url.Split('/');
+                        string reporting_country = urlParts[1];
+                        string frq = urlParts[2];
+                        string category = urlParts[3];
                         log.Info("reporting_country -> " + reporting_country);
                         log.Info("type -> " + frq);
                         log.Info("category -> " + category);
@@ -415,7 +415,7 @@ namespace CYBERO
             Close();
         }
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void all_data_checkbox_CheckedChanged(object sender, EventArgs e)
         {
             if (all_data_checkbox.Checked)
             {
@@ -550,7 +550,7 @@ namespace CYBERO
             all_data_checkbox.Size = new Size(18, 17);
             all_data_checkbox.TabIndex = 33;
             all_data_checkbox.UseVisualStyleBackColor = true;
-            all_data_checkbox.CheckedChanged += checkBox1_CheckedChanged;
+            all_data_checkbox.CheckedChanged += all_data_checkbox_CheckedChanged;
             // 
             // PickTimeInterval
             // 

@@ -83,7 +83,7 @@ namespace CYBERO
                         Tickers.Add(ticker);
                     }
 
-                    if (Tickers.Count > 0) this.UpdateAvailableCategories();
+                    if (Tickers.Count > 0) this.UpdateAvailableCounties();
                 }
             }
             catch (Exception ex)
@@ -94,7 +94,7 @@ namespace CYBERO
             }
         }
 
-        private void UpdateAvailableCategories()
+        private void UpdateAvailableCounties()
         {
             try
             {

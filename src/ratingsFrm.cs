@@ -128,23 +128,23 @@ public class ratingsFrm : Form
             foreach (string item in countryListBx.SelectedItems)
             {
                 selected_countries.Add(item);
-                foreach (string item2 in selectedCountryListBx.Items)
+                foreach (string selectedCountry in selectedCountryListBx.Items)
                 {
-                    if (item.Equals(item2))
+                    if (item.Equals(selectedCountry))
                     {
                         countries_to_remove.Add(item);
                     }
                 }
             }
 
-            foreach (var item3 in selected_countries)
+            foreach (var country in selected_countries)
             {
-                selectedCountryListBx.Items.Add(item3);
+                selectedCountryListBx.Items.Add(country);
             }
 
-            foreach (var item4 in countries_to_remove)
+            foreach (var country in countries_to_remove)
             {
-                selectedCountryListBx.Items.Remove(item4);
+                selectedCountryListBx.Items.Remove(country);
             }
 
             selectedCountryListBx.Sorted = true;
@@ -165,9 +165,9 @@ public class ratingsFrm : Form
                 countryMove.Add(item);
             }
 
-            foreach (var item2 in countryMove)
+            foreach (var country in countryMove)
             {
-                selectedCountryListBx.Items.Remove(item2);
+                selectedCountryListBx.Items.Remove(country);
             }
 
             selectedCountryListBx.Sorted = true;
@@ -182,8 +182,8 @@ public class ratingsFrm : Form
     {
         if (await helperClass.CheckVersionAsync())
         {
-            var xg = new upgradeFrm(helperClass.ribbon);
-            xg.Show();
+            var upgradeForm = new upgradeFrm(helperClass.ribbon);
+            upgradeForm.Show();
         }
         if (selectedCountryListBx.Items.Count > 0 & selectedCountryListBx.Items.Count <= 12)
         {
@@ -207,23 +207,21 @@ public class ratingsFrm : Form
 
             try
             {
-                var ratingsLasys = string.Join(",", helperClass.RatingColumnsHistorical);
-                var stringThing = "";
+                var ratingsList = string.Join(",", helperClass.RatingColumnsHistorical);
+                var countries = "";
                 foreach (string countryname in selectedCountryListBx.Items)
                 {
-                    stringThing = stringThing + countryname + ",";
+                    countries = countries + countryname + ",";
                 }
 
                 cellRange = helperClass.CellAddress(app.ActiveCell.get_AddressLocal(false, false,
                     Excel.XlReferenceStyle.xlA1));
-                string var = "=TERatingsHistorical(\"{0}\", \"{1}\", \"{2}\", {3})";
-                string countries = stringThing;
+                string template = "=TERatingsHistorical(\"{0}\", \"{1}\", \"{2}\", {3})";
                 string periodicity = "historical";
-                string ratingsList = ratingsLasys;
-                string message = string.Format(var, countries, periodicity, ratingsList,
+                string formula = string.Format(template, countries, periodicity, ratingsList,
                     cellRange.Cells[2, 2].Address[false, false]);
-                updateHistoric.updateHistoricFile(message, "Ratings Historical");
-                cellRange.Formula = message;
+                updateHistoric.updateHistoricFile(formula, "Ratings Historical");
+                cellRange.Formula = formula;
 
 
                 Close();

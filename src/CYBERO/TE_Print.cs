@@ -494,9 +494,9 @@ namespace CYBERO
                 data_to_excel();
                 header_to_excel();
 
-                Range writeRng1 = (Range)_currentWorksheet.Cells[_dataStartCell.Row + _data.Count, _dataStartCell.Column + _names.Length - 1];
+                Range lastCell = (Range)_currentWorksheet.Cells[_dataStartCell.Row + _data.Count, _dataStartCell.Column + _names.Length - 1];
 
-                formulaColumns formulaCol = new formulaColumns(_newFormula, String.Join(",", _names), _currentWorksheet.Range[_dataStartCell, writeRng1], _formulaCell);
+                formulaColumns formulaCol = new formulaColumns(_newFormula, String.Join(",", _names), _currentWorksheet.Range[_dataStartCell, lastCell], _formulaCell);
 
                 TERibbon.myFormulasDict[_formulaCell.Address[false, false, Excel.XlReferenceStyle.xlA1]] = formulaCol;
 
@@ -573,10 +573,10 @@ namespace CYBERO
             {
                 Trace.WriteLine("header_to_excel() - TEPrint");
 
-                Range range_3 = (Range)_currentWorksheet.Cells[_dataStartCell.Row, _dataStartCell.Column + 1];
-                Range range_4 = (Range)_currentWorksheet.Cells[_dataStartCell.Row, _dataStartCell.Column + _names.Length - 1];
+                Range headerStart = (Range)_currentWorksheet.Cells[_dataStartCell.Row, _dataStartCell.Column + 1];
+                Range headerEnd = (Range)_currentWorksheet.Cells[_dataStartCell.Row, _dataStartCell.Column + _names.Length - 1];
 
-                _currentWorksheet.Range[range_3, range_4].Value2 = _names.Skip(1).ToArray();
+                _currentWorksheet.Range[headerStart, headerEnd].Value2 = _names.Skip(1).ToArray();
             }
             catch (Exception e)
             {

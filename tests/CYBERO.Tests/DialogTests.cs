@@ -138,13 +138,13 @@ namespace CYBERO.Tests
             list.Items[0].Selected = true;
             Assert.Equal(ratings, Field<TextBox>(history, "textBox1").Text);
 
-            Click(history, "btnNext_Click");
+            Click(history, "btnRun_Click");
             Assert.Equal(ratings, Formula("F7"));
             Assert.Equal(3, History().Length);
 
             history = Open<Historic>("OnHistory");
             Field<TextBox>(history, "textBox1").Text = ratings.Replace("F8", "Sheet2!C3");
-            Click(history, "btnNext_Click");
+            Click(history, "btnRun_Click");
             Assert.Equal(ratings, Formula("F7"));
             Assert.Equal(3, History().Length);
         }
